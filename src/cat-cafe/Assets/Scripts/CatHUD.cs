@@ -1,0 +1,32 @@
+using UnityEngine;
+
+using UnityEngine.UI;
+
+public class CatHUD : MonoBehaviour
+{
+    public Text nameObject;
+    public Image pinkHeartObject;
+    public Image valueObject;
+    public Cat cat; //to be set in spawn
+
+    RectTransform rectTransform;
+
+    void Start()
+    {
+        rectTransform = GetComponent<RectTransform>();
+        SetName();
+    }
+
+    void Update()
+    {
+    }
+
+    public void SetName()
+    {
+        nameObject.text = "";
+    }
+
+    public void UpdateSatisfaction()
+    {
+    }
+}
