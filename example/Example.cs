@@ -36,11 +36,11 @@ public static class Example
         Application.Quit();
     }
 
-    // The menu's buttons while it shows, else the game-over panel's.
+    // The menu's buttons while it shows, else the game-over panel's while that shows.
     static void Press(string button)
     {
-        MonoBehaviour target = menu ? menu : ui;
-        target.GetType().GetMethod(button)?.Invoke(target, null);
+        MonoBehaviour target = menu ? menu : ui.gameOverObject.activeSelf ? ui : null;
+        target?.GetType().GetMethod(button)?.Invoke(target, null);
     }
 
     static void Print()

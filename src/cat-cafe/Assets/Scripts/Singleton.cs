@@ -51,8 +51,8 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
         }
     }
 
-    // Using OnDestory function to avoid creating duplicated singletons
-    public void OnDestroy()
+    // Unity sends OnApplicationQuit when the application quits; OnDestroy comes on every level load too
+    public void OnApplicationQuit()
     {
         applicationIsQuitting = true;
     }
