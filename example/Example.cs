@@ -1,5 +1,4 @@
-// Does the engine's and the scenes' part: builds level 0 (the menu) and level 1 (the café) as their scenes would,
-// then runs frames on typed commands: wait SECONDS, click X Y (screen pixels), press NAME (a button).
+// The engine's and the scenes' part: builds the menu (level 0) and the café (level 1), then runs frames on typed commands.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -33,7 +32,6 @@ public static class Example
                 Press(w[1]);
             Print();
         }
-        Application.Quit();
     }
 
     // The menu's buttons while it shows, else the game-over panel's while that shows.
@@ -47,10 +45,10 @@ public static class Example
     {
         if (menu)
         {
-            Console.WriteLine($"menu: credits {(menu.credits.activeSelf ? "shown" : "hidden")}, music {menu.music.clip.name}, last sound {menu.s.last?.name}");
+            Console.WriteLine($"menu: credits shown {menu.credits.activeSelf}, music {menu.music.clip.name}, last sound {menu.s.last?.name}");
             return;
         }
-        Console.WriteLine($"café at {Time.time:F2} s: score {ui.scoreObject.text}, game over {(ui.gameOverObject.activeSelf ? "shown" : "hidden")}");
+        Console.WriteLine($"café at {Time.time:F2} s: score {ui.scoreObject.text}, game over shown {ui.gameOverObject.activeSelf}");
         foreach (Cat c in Object.FindObjectsOfType(typeof(Cat)))
         {
             var p = c.transform.position;

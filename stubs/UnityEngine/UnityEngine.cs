@@ -11,8 +11,8 @@ namespace UnityEngine
     {
         public string name;
         bool destroyed;
-        internal static List<GameObject> scene = new List<GameObject>();
-        internal static List<(float time, GameObject obj)> doomed = new List<(float, GameObject)>();
+        internal static List<GameObject> scene = new();
+        internal static List<(float time, GameObject obj)> doomed = new();
 
         public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
         public static bool operator ==(Object a, Object b) => a ? ReferenceEquals(a, b) : !b;
@@ -73,7 +73,7 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
-        internal List<Component> components = new List<Component>();
+        internal List<Component> components = new();
         internal bool kept;
         public bool activeSelf = true;
 
@@ -122,7 +122,7 @@ namespace UnityEngine
     public class Transform : Component
     {
         public Transform parent { get; private set; }
-        internal List<Transform> children = new List<Transform>();
+        internal List<Transform> children = new();
         public Vector3 localPosition, localScale = Vector3.one;
 
         public Vector3 position
@@ -173,8 +173,8 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static bool operator ==(Vector3 a, Vector3 b) => Distance(a, b) < 1e-5f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-        public static float Distance(Vector3 a, Vector3 b) => MathF.Sqrt(Dot(a - b, a - b));
-        static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+        public static float Distance(Vector3 a, Vector3 b) => (a - b).Length;
+        float Length => MathF.Sqrt(x * x + y * y + z * z);
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
@@ -222,8 +222,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-        public static void LogError(object message) => Console.WriteLine("Error: " + message);
+        public static void LogWarning(object message) => Console.WriteLine(message);
+        public static void LogError(object message) => Console.WriteLine(message);
     }
 
     public class Camera : Behaviour
@@ -243,7 +243,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        // Only the point cast that the scripts make (direction zero): the collider whose polygon holds the point.
+        // The point cast that the scripts make (direction zero).
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => new RaycastHit2D
         {
             point = origin,
@@ -283,7 +283,6 @@ namespace UnityEngine
         public float length;
     }
 
-    // Keeps what it plays, and plays for the clip's length; it sounds nothing.
     public class AudioSource : Behaviour
     {
         public AudioClip clip, last;
@@ -305,11 +304,9 @@ namespace UnityEngine
             SceneManagement.SceneManager.levelBuilder(index);
         }
 
-        public static void Quit() => Behaviours().ForEach(b => b.Call("OnApplicationQuit"));
-
         static List<MonoBehaviour> Behaviours() => Object.scene.Where(g => g.Live).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
 
-        // One frame: Start once on new behaviours, Update on the started ones, then the destroys that are due.
+        // One frame: Start once on new behaviours, Update, then the destroys that are due.
         public static void Step(float deltaTime)
         {
             Time.deltaTime = deltaTime;
@@ -320,8 +317,7 @@ namespace UnityEngine
                 b.Call("Start");
             }
             foreach (var b in Behaviours().Where(b => b.started))
-                if (b)
-                    b.Call("Update");
+                b.Call("Update");
             foreach (var d in Object.doomed.Where(d => d.time <= Time.time).ToList())
             {
                 Object.doomed.Remove(d);
