@@ -82,9 +82,8 @@ public static class Example
         ui.gameOverObject.SetActive(false);
         manager = Make<GameManager>("GameManager");
         manager.catBase = Make<Transform>("Cats").gameObject;
-        manager.hudBase = Make<RectTransform>("HUDs", ui.transform).gameObject;
+        manager.hudBase = Make<Transform>("HUDs", ui.transform).gameObject;
         var hud = Make<CatHUD>("CatHUD");
-        hud.gameObject.AddComponent<RectTransform>();
         hud.nameObject = Make<Text>("Name", hud.transform);
         hud.pinkHeartObject = Make<Image>("Pink Heart", hud.transform);
         hud.valueObject = Make<Image>("Value", hud.transform);
@@ -131,7 +130,8 @@ public static class Example
 
     static T Make<T>(string name, Transform parent = null) where T : Component
     {
-        var c = new GameObject { name = name }.AddComponent<T>();
+        var g = new GameObject { name = name };
+        var c = g.GetComponent<T>() ?? g.AddComponent<T>();
         c.transform.SetParent(parent);
         return c;
     }

@@ -88,15 +88,11 @@ namespace UnityEngine
         public void SetActive(bool value) => activeSelf = value;
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        // A transform added to a new object takes the place of its own, as a RectTransform does in Unity.
         public T AddComponent<T>() where T : Component
         {
             var c = (T)Activator.CreateInstance(typeof(T));
             c.gameObject = this;
-            if (c is Transform && components.Count > 0)
-                components[0] = c;
-            else
-                components.Add(c);
+            components.Add(c);
             return c;
         }
     }

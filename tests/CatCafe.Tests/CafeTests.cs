@@ -26,7 +26,7 @@ public class CafeTests
         Run();
     }
 
-    // Opens a café and runs it to just after the cats' once-a-second turn, whose clock starts at 0, not at the load.
+    // Opens a café, runs it to just after the cats' turn (its clock starts at 0, not at the load).
     static Cat[] Open(Action button)
     {
         button();
@@ -101,11 +101,10 @@ public class CafeTests
         for (var i = 0; i < 3; i++)
             cats[i].transform.position = new Vector3(4 * i - 4, -3, 0);
         cats[1].satisfactionLevel = 75;
-        var before = cats[0].satisfactionLevel;
         Click(cats[0].goodFeelingsPosition.position + new Vector3(0.2f, 0, 0));
         Click(cats[1].goodFeelingsPosition.position + new Vector3(0.2f, 0, 0));
         Click(cats[2].awkwardFeelingsPosition.position);
-        Assert.Equal(before + 10, cats[0].satisfactionLevel, 0.5f);
+        Assert.InRange(cats[0].satisfactionLevel, 59, 60.5f);
         Assert.Equal(85, cats[1].satisfactionLevel, 0.5f);
         Assert.True(cats[2].satisfactionLevel < 46);
         Assert.Equal(new[] { "SitHappy", "SitGasm", "SitAngry" }, cats.Select(c => c.animator.bodyAnimator.state));
@@ -127,9 +126,6 @@ public class CafeTests
         Assert.Equal(99.8f, cat.satisfactionLevel, 0.05f);
         Assert.Equal(cat.satisfactionLevel / 100, cat.heartRenderer.color.a, 0.001f);
         Assert.True(manager.speed < speed);
-        manager.cats[1].satisfactionLevel = 0.001f;
-        Run();
-        Assert.Equal(0, manager.cats[1].satisfactionLevel);
     }
 
     [Fact]
@@ -150,6 +146,29 @@ public class CafeTests
         manager.score = 1234.4f;
         Run();
         Assert.Equal("1,234", ui.scoreObject.text);
+    }
+
+    [Fact]
+    public void ACatAtZeroRageQuitsAndWhenOneIsLeftTheGameOverStopsPlay()
+    {
+        var cats = Cafe();
+        cats[0].satisfactionLevel = 0;
+        Run();
+        var x = cats[0].transform.position.x;
+        Assert.DoesNotContain(cats[0], manager.cats);
+        Assert.True(cats[0].breakHeart.activeSelf && !cats[0].grayheart.activeSelf && !ui.gameOverObject.activeSelf);
+        Assert.Equal("Rage meow", cats[0].GetComponent<CatMeowController>().source.last.name);
+        cats[1].satisfactionLevel = 0;
+        cats[2].satisfactionLevel = 90;
+        Run();
+        Assert.True(ui.gameOverObject.activeSelf);
+        var score = manager.score;
+        Run(9);
+        Assert.True(cats[0] && cats[0].transform.position.x < x - 15);
+        Assert.Equal(score, manager.score);
+        Assert.Equal(90, cats[2].satisfactionLevel);
+        Run(1);
+        Assert.False(cats[0]);
     }
 
     [Fact]

@@ -101,6 +101,7 @@ public class GameManager : Singleton<GameManager>
 
     public void GameOver()
     {
+        gameOver = true;
         Singleton<UIController>.Instance.GameOver();
     }
 }
