@@ -34,11 +34,11 @@ public static class Example
         }
     }
 
-    // The menu's buttons while it shows, else the game-over panel's while that shows.
+    // The menu's buttons while it shows, else the game-over panel's.
     static void Press(string button)
     {
-        MonoBehaviour target = menu ? menu : ui.gameOverObject.activeSelf ? ui : null;
-        target?.GetType().GetMethod(button)?.Invoke(target, null);
+        MonoBehaviour target = menu ? menu : ui;
+        target.GetType().GetMethod(button)?.Invoke(target, null);
     }
 
     static void Print()

@@ -182,8 +182,8 @@ namespace UnityEngine
 
     public struct Color
     {
-        public float r, g, b, a;
-        public Color(float r, float g, float b, float a) => (this.r, this.g, this.b, this.a) = (r, g, b, a);
+        public float a;
+        public Color(float r, float g, float b, float a) => this.a = a;
     }
 
     public static class Mathf
@@ -302,7 +302,6 @@ namespace UnityEngine
 
         static List<MonoBehaviour> Behaviours() => Object.scene.Where(g => g.Live).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
 
-        // One frame: Start once on new behaviours, Update, then the destroys that are due.
         public static void Step(float deltaTime)
         {
             Time.deltaTime = deltaTime;

@@ -30,9 +30,8 @@ public class CafeTests
     static Cat[] Open(Action button)
     {
         button();
-        do
+        for (var i = 0; i < 5000 && (manager.cats.Count < 3 || manager.cats.Any(c => c.animator.nextUpdate - Time.time < 0.9f)); i++)
             Run();
-        while (manager.cats.Count < 3 || manager.cats.Any(c => c.animator.nextUpdate - Time.time < 0.9f));
         return manager.cats.ToArray();
     }
 
@@ -169,6 +168,14 @@ public class CafeTests
         Assert.Equal(90, cats[2].satisfactionLevel);
         Run(1);
         Assert.False(cats[0]);
+    }
+
+    [Fact]
+    public void EachHudShowsItsCatsNameAndSatisfaction()
+    {
+        var cats = Cafe();
+        Click(cats[0].goodFeelingsPosition.position + new Vector3(0.2f, 0, 0));
+        Assert.All(cats, c => Assert.True(c.hud.nameObject.text == c.catName && c.hud.valueObject.fillAmount == c.satisfactionLevel / 100));
     }
 
     [Fact]

@@ -19,14 +19,16 @@ public class CatHUD : MonoBehaviour
 
     void Update()
     {
+        UpdateSatisfaction();
     }
 
     public void SetName()
     {
-        nameObject.text = "";
+        nameObject.text = cat.catName;
     }
 
     public void UpdateSatisfaction()
     {
+        valueObject.fillAmount = cat.satisfactionLevel / 100;
     }
 }
