@@ -15,23 +15,34 @@ public static class Example
 
     public static void Main()
     {
-        SceneManager.levelBuilder = Build;
-        Application.LoadLevel(0);
+        Load();
         for (var line = ""; line != null; line = Console.ReadLine())
         {
             var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Append("0").ToArray();
             if (w[0] == "wait")
-                for (var t = float.Parse(w[1]); t > Frame / 2; t -= Frame)
-                    Application.Step(Frame);
+                Wait(float.Parse(w[1]));
             else if (w[0] == "click")
             {
                 Input.Click(new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0));
-                Application.Step(Frame);
+                Wait();
             }
             else if (w[0] == "press")
                 Press(w[1]);
             Print();
         }
+    }
+
+    // Registers the levels and loads the menu.
+    public static void Load()
+    {
+        SceneManager.levelBuilder = Build;
+        Application.LoadLevel(0);
+    }
+
+    public static void Wait(float seconds = Frame)
+    {
+        for (var t = Frame / 2; t < seconds; t += Frame)
+            Application.Step(Frame);
     }
 
     // The menu's buttons while it shows, else the game-over panel's.
@@ -60,7 +71,7 @@ public static class Example
         }
     }
 
-    public static void Build(int level)
+    static void Build(int level)
     {
         if (level == 0)
         {

@@ -8,22 +8,12 @@ using static Example;
 // Engine state is static: the tests stay in this one class, which xunit runs one test at a time.
 public class CafeTests
 {
-    public CafeTests()
-    {
-        UnityEngine.SceneManagement.SceneManager.levelBuilder = Build;
-        Application.LoadLevel(0);
-    }
-
-    static void Run(float seconds = Frame)
-    {
-        for (var t = Frame / 2; t < seconds; t += Frame)
-            Application.Step(Frame);
-    }
+    public CafeTests() => Load();
 
     static void Click(Vector3 world)
     {
         Input.Click(Camera.main.WorldToScreenPoint(world));
-        Run();
+        Wait();
     }
 
     // Opens a café, runs it to just after the cats' turn (its clock starts at 0, not at the load).
@@ -31,7 +21,7 @@ public class CafeTests
     {
         button();
         for (var i = 0; i < 5000 && (manager.cats.Count < 3 || manager.cats.Any(c => c.animator.nextUpdate - Time.time < 0.9f)); i++)
-            Run();
+            Wait();
         return manager.cats.ToArray();
     }
 
@@ -81,7 +71,7 @@ public class CafeTests
         for (var i = 0; i < 150; i++)
         {
             var before = cats.Select(c => (c.transform.position.x, c.transform.localScale.x)).ToArray();
-            Run();
+            Wait();
             foreach (var (c, (x, facing)) in cats.Zip(before))
             {
                 OnFloor(c);
@@ -119,9 +109,9 @@ public class CafeTests
         var cat = Cafe()[0];
         var speed = manager.speed;
         Click(cat.goodFeelingsPosition.position);
-        Run(4.8f);
+        Wait(4.8f);
         Assert.Equal(100, cat.satisfactionLevel);
-        Run(1.2f);
+        Wait(1.2f);
         Assert.Equal(99.8f, cat.satisfactionLevel, 0.05f);
         Assert.Equal(cat.satisfactionLevel / 100, cat.heartRenderer.color.a, 0.001f);
         Assert.True(manager.speed < speed);
@@ -136,14 +126,14 @@ public class CafeTests
             manager.score = 10;
             for (var i = 0; i < 3; i++)
                 cats[i].satisfactionLevel = levels[i];
-            Run();
+            Wait();
             Assert.Equal(10 + added, manager.score, 0.001f);
         }
         manager.score = 0.05f;
-        Run();
+        Wait();
         Assert.Equal(0, manager.score);
         manager.score = 1234.4f;
-        Run();
+        Wait();
         Assert.Equal("1,234", ui.scoreObject.text);
     }
 
@@ -152,21 +142,21 @@ public class CafeTests
     {
         var cats = Cafe();
         cats[0].satisfactionLevel = 0;
-        Run();
+        Wait();
         var x = cats[0].transform.position.x;
         Assert.DoesNotContain(cats[0], manager.cats);
         Assert.True(cats[0].breakHeart.activeSelf && !cats[0].grayheart.activeSelf && !ui.gameOverObject.activeSelf);
         Assert.Equal("Rage meow", cats[0].GetComponent<CatMeowController>().source.last.name);
         cats[1].satisfactionLevel = 0;
         cats[2].satisfactionLevel = 90;
-        Run();
+        Wait();
         Assert.True(ui.gameOverObject.activeSelf);
         var score = manager.score;
-        Run(9);
+        Wait(9);
         Assert.True(cats[0] && cats[0].transform.position.x < x - 15);
         Assert.Equal(score, manager.score);
         Assert.Equal(90, cats[2].satisfactionLevel);
-        Run(1);
+        Wait(1);
         Assert.False(cats[0]);
     }
 
@@ -199,7 +189,7 @@ public class CafeTests
     {
         var cats = Cafe();
         cats[0].satisfactionLevel = cats[1].satisfactionLevel = 0;
-        Run();
+        Wait();
         Assert.True(ui.gameOverObject.activeSelf);
         Fresh(ui.Restart);
         ui.Menu();
@@ -214,7 +204,7 @@ public class CafeTests
         Assert.NotSame(old, manager);
         Assert.Same(manager, Singleton<GameManager>.Instance);
         cats[0].satisfactionLevel = 100;
-        Run();
+        Wait();
         Assert.True(manager.score > 0);
     }
 }
