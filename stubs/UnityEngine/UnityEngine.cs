@@ -300,7 +300,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.levelBuilder(index);
         }
 
-        static List<MonoBehaviour> Behaviours() => Object.scene.Where(g => g.Live).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
+        static List<MonoBehaviour> Behaviours() => Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<MonoBehaviour>().Where(b => b.enabled).ToList();
 
         public static void Step(float deltaTime)
         {
