@@ -49,9 +49,7 @@ public class CatAnimator : MonoBehaviour
         if (shouldMove)
             transform.position = Vector3.MoveTowards(transform.position, targetPos, Time.deltaTime * speed);
 
-        Vector3 prevPosition;
-
-        prevPosition = transform.position;
+        Vector3 prevPosition = transform.position;
 
         prevPosition.x = Mathf.Clamp(prevPosition.x, -5.7f, 5.7f);
         prevPosition.y = Mathf.Clamp(prevPosition.y, -4.21f, -1.03f);
