@@ -49,20 +49,20 @@ public class CatAnimator : MonoBehaviour
         if (shouldMove)
             transform.position = Vector3.MoveTowards(transform.position, targetPos, Time.deltaTime * speed);
 
-        Vector3 prevPosition = transform.position;
+        Vector3 clampedPosition = transform.position;
 
-        prevPosition.x = Mathf.Clamp(prevPosition.x, -5.7f, 5.7f);
-        prevPosition.y = Mathf.Clamp(prevPosition.y, -4.21f, -1.03f);
+        clampedPosition.x = Mathf.Clamp(clampedPosition.x, -5.7f, 5.7f);
+        clampedPosition.y = Mathf.Clamp(clampedPosition.y, -4.21f, -1.03f);
 
         if (transform.position == targetPos)
         {
             shouldMove = false;
-            transform.position = prevPosition;
+            transform.position = clampedPosition;
         }
 
-        if (prevPosition != transform.position && shouldMove)
+        if (clampedPosition != transform.position && shouldMove)
         {
-            transform.position = prevPosition;
+            transform.position = clampedPosition;
             nextUpdate += updateInterval;
             NewTarget();
         }
