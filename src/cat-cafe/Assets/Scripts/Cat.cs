@@ -52,7 +52,7 @@ public class Cat : MonoBehaviour
 
     public void CalculateSatisfaction(Vector2 point)
     {
-        float dist = Vector2.Distance(point, goodFeelingsPosition.transform.position);
+        float dist = Vector2.Distance(point, goodFeelingsPosition.position);
 
         if (dist < 1.0f)
         {
